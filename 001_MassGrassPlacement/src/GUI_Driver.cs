@@ -320,7 +320,7 @@ public class GUI_Driver : MonoBehaviour
     /// ID 0 writes to GUI_HLP and any other ID to GUI_KBD, but only 0 and 1 fit the arrays;
     /// Duration is seconds, and the fade starts at the last second.
     /// </summary>
-    public void SetMessage(MsgModes Mode, string Message, float Duration, int ID)
+    public void SetMessage(MsgModes Mode, string Message, float Duration, int ID = 0)
     {
         if (ID == 0)
         {
