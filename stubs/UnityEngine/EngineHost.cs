@@ -40,6 +40,9 @@ namespace UnityEngine
                 $"pass {Pass} {Source?.name} -> {Destination.width}x{Destination.height}: " + string.Join(", ", Values.Select(v => $"{v.Key}={(v.Value is Texture t ? t.name : v.Value)}"));
         }
 
+        /// <summary>The components of a type on the active objects, in scene order.</summary>
+        public static T[] Active<T>() where T : Component => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).ToArray();
+
         // ---- input ----
         public static void Hold(string input) => held.Add(input);
         public static void Hold(KeyCode key) => Hold(key.ToString());
