@@ -32,7 +32,7 @@ public class LASER : MonoBehaviour
         {
             RaycastHit hit;
 
-            Physics.Raycast(transform.position, transform.forward, out hit, DSRV_Controller.Instance.Settings.LaserRange);
+            bool TargetHit = Physics.Raycast(transform.position, transform.forward, out hit, DSRV_Controller.Instance.Settings.LaserRange);
 
             // When the ray misses, hit.distance stays 0, so the spot angle falls to the clamp
             // minimum of 1. A hit at 40 gives a spot angle of 20.
@@ -44,9 +44,9 @@ public class LASER : MonoBehaviour
             
             if (Input.GetKeyUp(KeyCode.Space) || Input.GetButtonUp("Button 1") || Input.GetMouseButtonUp(0))
             {
-                // A miss also leaves hit.distance at 0, which passes this test. Such a shot then
-                // falls through to the rigidbody check and shows "Unidentified Target".
-                if(hit.distance <= DSRV_Controller.Instance.Settings.LaserRange)
+                // A miss leaves hit.distance at 0, so the ray's result decides: a shot that hits
+                // nothing shows "No target In Range".
+                if(TargetHit && hit.distance <= DSRV_Controller.Instance.Settings.LaserRange)
                 {
                     // The double negation reads as "hit.rigidbody is not null". Hits on colliders
                     // without a rigidbody take the else branch.

@@ -407,16 +407,16 @@ public class SpawnControler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Counts entries whose running total is below the value. Weights 2,3,5 give totals 2,5,10, so
-	/// 4 maps to index 1 and 9 to index 2. WeightValue must be ascending, so run CalculateWeights
-	/// after any weight change.
+	/// Counts entries whose running total is at most the value. Weights 2,3,5 give totals 2,5,10, so
+	/// 0-1 map to index 0, 2-4 to index 1 and 5-9 to index 2. WeightValue must be ascending, so run
+	/// CalculateWeights after any weight change.
 	/// </summary>
 	private int GetSpawnObjectID(float RandomValue)
 	{
 		int Result = 0;
 		foreach (SpawnerObject item in SpawnerObjects)
 		{
-			if (RandomValue > item.WeightValue)
+			if (RandomValue >= item.WeightValue)
 				Result++;
 		}
 		return Result;
@@ -514,10 +514,31 @@ public class SpawnControler : MonoBehaviour
 			Debug.Log(string.Format("\n[{0}] {1} Spawner Object Weights' were Randomized and 'Spawner Object Weight Values' were Recalculated.", this.name, MaxItems));
 	}
 
+	/// <summary>
+	/// Puts the spawner back as Start leaves it: counts cleared, selection restarted, timer, delay
+	/// and halt state as Start sets them.
+	/// </summary>
 	public void ResetSpawner()
-	{}
+	{
+		SpawnerControl.TotalSpawned = 0;
+		foreach (SpawnerObject item in SpawnerObjects)
+			item.TotalSpawned = 0;
+		id = -1;
+		LastSpawned = SpawnerControl.SpawnOnStart ? -SpawnerControl.SpawnTimer : Time.time;
+		if (SpawnerControl.SpawnDelay >= 0)
+		{
+			SpawnerControl.IsActive = false;
+			HaltSpawner = true;
+		}
+	}
 
+	/// <summary>
+	/// Makes the next spawn due at once, as SpawnOnStart does for the first; MaxSpawned and
+	/// MaxActive still hold.
+	/// </summary>
 	public void TriggerSpawner()
-	{}
+	{
+		LastSpawned = Time.time - SpawnerControl.SpawnTimer;
+	}
 	#endregion
 }
