@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using Vectrosity;
 
 // Starts the game: builds the "DSRV Main" scene and runs it from commands typed one a line on
 // standard input, until the input ends. After each line it prints what the screen would show.
@@ -40,6 +41,8 @@ static class Program
                 Console.WriteLine($"  {text.name,-8} {text.text.Replace("\n", "\n           ")}");
             foreach (var draw in EngineHost.Draws)
                 Console.WriteLine($"  draw     {draw}");
+            foreach (var tether in VectorLine.AutoDrawn)
+                Console.WriteLine($"  line     {tether.name} {tether.points3[0]} to {tether.points3[1]}");
         }
     }
 }
