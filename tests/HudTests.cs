@@ -110,18 +110,12 @@ public class HudTests : SceneTest
         Run(1);
         Assert.Equal(0.5f, lighting.MainLight.intensity, 2);
 
-        EngineHost.Hold("F10");
-        Run(3);
-        EngineHost.Release("F10");
+        HoldFor("F10", 3);
         Assert.Equal(1300f, lighting.LightDepth);
         Assert.Equal("Depth Lighting: 1300m", Message);
-        EngineHost.Hold("F9");
-        Run(15);
-        EngineHost.Release("F9");
+        HoldFor("F9", 15);
         Assert.Equal(0f, lighting.LightDepth);
-        EngineHost.Hold("F12");
-        Run(120);
-        EngineHost.Release("F12");
+        HoldFor("F12", 120);
         Assert.Equal(2f, lighting.LightScale);
         Assert.Equal("Lighting Scale: 2.00m", Message);
         EngineHost.Hold("F11");
@@ -132,9 +126,7 @@ public class HudTests : SceneTest
     [Fact]
     public void VolumeKeysChangeMuteAndSaveTheVolumeAndTheMusicKeyToggles()
     {
-        EngineHost.Hold("PageDown");
-        Run(10);
-        EngineHost.Release("PageDown");
+        HoldFor("PageDown", 10);
         Assert.Equal(0.95f, AudioListener.volume, 4);
         Assert.Equal("Volume Decreased!", Message);
         Assert.True(PlayerPrefs.HasKey("MasterVolume"));
@@ -143,9 +135,7 @@ public class HudTests : SceneTest
         Assert.Equal((0f, "All Sounds Disabled!"), (AudioListener.volume, Message));
         Tap("V");
         Assert.Equal(0.95f, AudioListener.volume, 4);
-        EngineHost.Hold("PageUp");
-        Run(20);
-        EngineHost.Release("PageUp");
+        HoldFor("PageUp", 20);
         Assert.Equal(1f, AudioListener.volume);
 
         var music = GameObject.Find("Music").GetComponent<AudioSource>();

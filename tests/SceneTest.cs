@@ -25,6 +25,7 @@ public abstract class SceneTest : IDisposable
     protected static void Run(int frames) => EngineHost.Frames(frames);
     protected static void Seconds(float seconds) => EngineHost.Frames((int)Math.Ceiling(seconds * 60));
     protected static void Tap(string input) { EngineHost.Release(input); EngineHost.Frame(); }
+    protected static void HoldFor(string input, int frames) { EngineHost.Hold(input); Run(frames); EngineHost.Release(input); }
 
     protected static GUIText Hud(string name) =>
         ((GameObject)typeof(GUI_Driver.GuiObject).GetField(name).GetValue(Gui.GuiObjects)).GetComponent<GUIText>();

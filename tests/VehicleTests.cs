@@ -178,9 +178,7 @@ public class VehicleTests : SceneTest
         Assert.Equal(charge + 10 * (0.01f - 0.003f), Dsrv.PowerMgmt.BatteryLife, 3);
         Assert.Equal("BAT: 50.1% »CHARG«", Text("GUI_IN1"));
 
-        EngineHost.Hold("U");
-        Run(1);
-        EngineHost.Release("U");
+        HoldFor("U", 1);
         Assert.Equal("Undocking from 'Station Alpha'", Message);
         Assert.False(Dsrv.Instruments.TogDocked);
         Assert.Equal(Dsrv.Settings.BuoyancyNeutral + 0.1f, Dsrv.Settings.Buoyancy, 5);
