@@ -172,7 +172,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f);
         public static Color cyan => new Color(0, 1, 1);
         public static Color yellow => new Color(1, 0.92f, 0.016f);

@@ -5,8 +5,8 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-    public enum LineType { Continuous, Discrete }
-    public enum Joins { None, Fill, Weld }
+    public enum LineType { Discrete }
+    public enum Joins { None }
 
     public class VectorLine
     {
