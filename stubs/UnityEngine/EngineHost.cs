@@ -93,7 +93,7 @@ namespace UnityEngine
             Time.time += deltaTime;
             Time.realtimeSinceStartup += deltaTime;
             Time.timeSinceLevelLoad += deltaTime;
-            foreach (var o in objects.ToArray()) if (o.activeInHierarchy) AwakeAll(o);
+            foreach (var o in objects.ToArray()) if (!o.transform.parent && o.activeSelf) AwakeAll(o);
             foreach (var c in Running()) if (!c.started) { c.started = true; Call(c, "Start"); }
             while (fixedTime + FixedStep <= Time.time + 1e-5f)
             {
