@@ -122,8 +122,7 @@ namespace UnityEngine
             released.Clear();
         }
 
-        static IEnumerable<Behaviour> Running() =>
-            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToArray();
+        static IEnumerable<Behaviour> Running() => Active<MonoBehaviour>().Where(b => b.enabled).ToArray();
 
         static void Send(string method)
         {

@@ -153,7 +153,7 @@ namespace UnityEngine
         internal const int DefaultRaycastLayers = ~(1 << 2);
         internal static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        static Collider[] Colliders() => EngineHost.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Collider>()).ToArray();
+        static Collider[] Colliders() => EngineHost.Active<Collider>();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) =>
             Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
@@ -230,8 +230,7 @@ namespace UnityEngine
     {
         public TerrainData terrainData;
 
-        public static Terrain activeTerrain =>
-            EngineHost.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Terrain>()).FirstOrDefault(t => t && t.enabled);
+        public static Terrain activeTerrain => EngineHost.Active<Terrain>().FirstOrDefault(t => t.enabled);
 
         internal bool Covers(Vector3 p)
         {

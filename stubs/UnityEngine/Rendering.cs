@@ -117,8 +117,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main =>
-            EngineHost.objects.Where(o => o.activeInHierarchy && o.tag == "MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c && c.enabled);
+        public static Camera main => EngineHost.Active<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
         public Color backgroundColor;
