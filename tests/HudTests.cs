@@ -7,6 +7,8 @@ public class HudTests : SceneTest
     [Fact]
     public void ReadoutsFollowTheVehicleAndTheWorld()
     {
+        Run(1);
+        Assert.Matches("^000° @ 0\\.\\d KPH$", Text("GUI_HDG"));
         Vehicle.position = new Vector3(111.321f / 5f, -50f, -111.321f / 2.5f);
         Vehicle.rotation = Quaternion.Euler(0, 90, 0);
         NTPManager.Instance.AddNTP("Beacon", Vehicle.position + new Vector3(0, 0, 30), "Test");
@@ -22,11 +24,11 @@ public class HudTests : SceneTest
         Assert.Equal("NTP 1: Beacon » 30 M", Text("GUI_NTP"));
         Assert.Equal(Color.white, Hud("GUI_SCR").color);
 
-        NTPManager.Instance.AddNTP("Far", new Vector3(0, 0, 10000), "Test");
+        NTPManager.Instance.AddNTP("Far", Vehicle.position + new Vector3(0, 0, 10000), "Test");
         ScoreBoard.Instance.AddScore("Test", 0, -1);
         Seconds(2);
         Assert.Equal("00:00:02 :CLK", Text("GUI_TMR"));
-        Assert.Equal(string.Format("NTP 2: Far » {0:0.0} KM", NTPManager.Instance.Range * 0.000164579f), Text("GUI_NTP"));
+        Assert.Equal("NTP 2: Far » 10.0 KM", Text("GUI_NTP"));
         Assert.Equal(Color.red, Hud("GUI_SCR").color);
     }
 
@@ -57,6 +59,7 @@ public class HudTests : SceneTest
     [Fact]
     public void F1TogglesHelpF4TogglesTheHudRReloadsTheScene()
     {
+        Assert.Equal(">>> Teathers Released - Clear to Dive <<<", Message);
         Assert.StartsWith("KEY COMMANDS", Text("GUI_KBD"));
         Tap("F1");
         Run(1);
@@ -78,6 +81,8 @@ public class HudTests : SceneTest
         Assert.NotSame(before, Dsrv);
         Assert.Equal(new Vector3(0, -20, 0), Vehicle.position);
         Assert.Equal(1 / 60f, Time.timeSinceLevelLoad, 4);
+        Run(1);
+        Assert.Matches("^000° @ 0\\.\\d KPH$", Text("GUI_HDG"));
     }
 
     [Fact]

@@ -43,9 +43,10 @@ public class VehicleTests : SceneTest
         Assert.Equal((neutral, false, false), (Dsrv.Settings.Buoyancy, Dsrv.Instruments.TogAscend, Dsrv.Instruments.TogDescend));
         Assert.Equal("Max Ascent Halted - Ballast +0.00", Message);
 
+        Tap("Minus");
+        Assert.Equal("BAL: +0.00", Text("GUI_IN4"));
         Tap("Plus");
         Assert.Equal("Ballast Increased +0.00", Message);
-        Tap("Minus");
         Tap("KeypadMinus");
         Tap("Button 4");
         Assert.Equal(neutral + 0.005f, Dsrv.Settings.Buoyancy, 5);
@@ -160,8 +161,12 @@ public class VehicleTests : SceneTest
         Assert.Equal("<<< BATTERY DRAINED - EMERGENCY SURFACE >>>", Message);
         Assert.Equal((false, false, false), (Dsrv.Instruments.TogLights, Dsrv.Instruments.TogSONAR, Dsrv.Instruments.TogBallast));
         Assert.False(RadarSystem.Instance.Show);
+        EngineHost.SetAxis("MoveFB", 1);
+        EngineHost.SetAxis("YawRL", 1);
         Seconds(1);
         Assert.True(Vehicle.position.y > -19f);
+        Assert.Equal((0f, 0f), (Dsrv.ControlInputs.Yaw, Dsrv.ControlInputs.ForeAft));
+        Assert.StartsWith("000°", Text("GUI_HDG"));
     }
 
     [Fact]

@@ -137,6 +137,7 @@ public class DSRV_Controller : MonoBehaviour {
 		Instance = this;
 
 		DSRV_RB = GetComponent<Rigidbody>();
+		LastPosition = transform.position;
 
 		Settings.Buoyancy = Settings.BuoyancyNeutral;
 		transform.GetComponent<Rigidbody>().centerOfMass = Settings.COM;
@@ -258,7 +259,7 @@ public class DSRV_Controller : MonoBehaviour {
 	private void GetInputs () {
 		// While docked, inputs are not read and keep their last values, so thrust drain and forces
 		// from those values continue.
-		if (PowerMgmt.BatteryLife >= 0.0f && Instruments.TogDocked == false) {	// Battery not dead
+		if (PowerMgmt.BatteryLife > 0.0f && Instruments.TogDocked == false) {	// Battery not dead
 			// TogSticks swaps which physical stick axes drive rotation and which drive
 			// translation. Keyboard and mouse bindings stay the same either way.
 			if (Instruments.TogSticks == false) {
@@ -332,7 +333,7 @@ public class DSRV_Controller : MonoBehaviour {
 				Settings.Buoyancy = Settings.BuoyancyNeutral - 0.2f;
 				// VSI is neutral minus current buoyancy, so descent shows +0.20 and ascent -0.20.
 				Status.VSI = Settings.BuoyancyNeutral - Settings.Buoyancy;
-				GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Max Descent Initiated - Ballast {0:+0.00;-0.00}", Status.VSI),3.0f,0);
+				GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Max Descent Initiated - Ballast {0:+0.00;-0.00;+0.00}", Status.VSI),3.0f,0);
 				Debug.Log (hr + "GetKeyUp - X:  Max Descent Initiated");
 			} else {
 				// Turning off either ascent or descent clears both flags and returns to neutral
@@ -341,7 +342,7 @@ public class DSRV_Controller : MonoBehaviour {
 				Instruments.TogDescend = false;
 				Settings.Buoyancy = Settings.BuoyancyNeutral;
 				Status.VSI = Settings.BuoyancyNeutral - Settings.Buoyancy;
-				GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Max Descent Halted - Ballast {0:+0.00;-0.00}",Status.VSI),3.0f,0);
+				GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Max Descent Halted - Ballast {0:+0.00;-0.00;+0.00}",Status.VSI),3.0f,0);
 				Debug.Log (hr + "GetKeyUp - X:  Max Descent Halted!");
 			}
 		}
@@ -352,14 +353,14 @@ public class DSRV_Controller : MonoBehaviour {
 			if (Instruments.TogAscend == true) {
 				Settings.Buoyancy = Settings.BuoyancyNeutral + 0.2f;
 				Status.VSI = Settings.BuoyancyNeutral - Settings.Buoyancy;
-				GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Max Ascent Initiated - Ballast {0:+0.00;-0.00}", Status.VSI),3.0f,0);
+				GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Max Ascent Initiated - Ballast {0:+0.00;-0.00;+0.00}", Status.VSI),3.0f,0);
 				Debug.Log (hr + "GetKeyUp - Z:  Max Ascent Initiated");
 			} else {
 				Instruments.TogAscend = false;
 				Instruments.TogDescend = false;
 				Settings.Buoyancy = Settings.BuoyancyNeutral;
 				Status.VSI = Settings.BuoyancyNeutral - Settings.Buoyancy;
-				GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Max Ascent Halted - Ballast {0:+0.00;-0.00}",Status.VSI),3.0f,0);
+				GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Max Ascent Halted - Ballast {0:+0.00;-0.00;+0.00}",Status.VSI),3.0f,0);
 				Debug.Log (hr + "GetKeyUp - Z:  Max Ascent Halted!");
 			}
 		}
@@ -431,7 +432,7 @@ public class DSRV_Controller : MonoBehaviour {
 			// Minus raises buoyancy, shown as lowering ballast. Repeated presses have no bound.
 			Settings.Buoyancy += Settings.BuoyancyShift;
 			Status.VSI = Settings.BuoyancyNeutral - Settings.Buoyancy;
-			GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Ballast Decreased {0:+0.00;-0.00}", Status.VSI), 3.0f,0);
+			GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Ballast Decreased {0:+0.00;-0.00;+0.00}", Status.VSI), 3.0f,0);
 			Debug.Log (hr + "GetKeyUp - Minus:  Ballast Decreased!");
 		}
 
@@ -440,7 +441,7 @@ public class DSRV_Controller : MonoBehaviour {
 			Objects.SwitchClick.Play ();
 			Settings.Buoyancy -= Settings.BuoyancyShift;
 			Status.VSI = Settings.BuoyancyNeutral - Settings.Buoyancy;
-			GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Ballast Increased {0:+0.00;-0.00}", Status.VSI), 3.0f,0);
+			GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Note, string.Format ("Ballast Increased {0:+0.00;-0.00;+0.00}", Status.VSI), 3.0f,0);
 			Debug.Log (hr + "GetKeyUp - Plus:  Ballast Increased!");
 		}
 

@@ -157,6 +157,7 @@ public class GUI_Driver : MonoBehaviour
         GuiObjects.GUI_VER.GetComponent<GUIText>().text = "'" + Title + "' Version " + Version + " ~ Copyright © 2014-2018 'SelteRel' Technologies";
 
         // -  Write a notice and help message  - //
+        SetGuiMode();
         SetMessage(MsgModes.Caution, ">>> Teathers Released - Clear to Dive <<<", 5.0f, 0);
         SetMessage(MsgModes.Menu, HelpMsg, 20.0f, 1);
     }
@@ -621,7 +622,7 @@ public class GUI_Driver : MonoBehaviour
             }
 
             // The section format forces an explicit sign, e.g. 0.012 shows as +0.01.
-            GuiObjects.GUI_IN4.GetComponent<GUIText>().text = string.Format ("BAL: {0:+0.00;-0.00}", DSRV_Controller.Instance.Status.VSI);
+            GuiObjects.GUI_IN4.GetComponent<GUIText>().text = string.Format ("BAL: {0:+0.00;-0.00;+0.00}", DSRV_Controller.Instance.Status.VSI);
         }
 
 
@@ -658,7 +659,7 @@ public class GUI_Driver : MonoBehaviour
             float TempFloat = NTPManager.Instance.Range;
 
             // Below 500 the range is shown whole in M; at or above 500 it is multiplied by
-            // 0.000164579 and shown with one decimal in KM, e.g. 10000 → 1.6.
+            // 0.001 and shown with one decimal in KM, e.g. 10000 → 10.0.
             if (TempFloat < 500)
             {
                 TempStr = "M";
@@ -668,7 +669,7 @@ public class GUI_Driver : MonoBehaviour
             }
             else
             {
-                TempFloat = TempFloat * 0.000164579f;
+                TempFloat = TempFloat * 0.001f;
                 TempStr = "KM";
                 GuiObjects.GUI_NTP.GetComponent<GUIText>().text = string.Format("NTP {0}: {1} » {2:0.0} {3}",
                     NTPManager.Instance.Selected.ToString(), NTPManager.Instance.Ident, TempFloat,
