@@ -216,15 +216,15 @@ public class WorldTests : SceneTest
     }
 
     [Fact]
-    public void TheEnemyShipRoamsToANewWaypointAndSlowsOnContact()
+    public void TheEnemyShipRoamsToItsWaypointPicksTheNextAndSlowsOnContact()
     {
         var ship = Find<EnemyShip>("Enemy Ship");
         Seconds(2);
         Assert.Equal(10f, ship.Speed.Target);
         Vector3 waypoint = ship.NextPoint;
         Assert.InRange(Mathf.Abs(waypoint.x), 0f, 750f);
-        ship.transform.position = waypoint;
-        Run(1);
+        for (int frame = 0; frame < 5 * 60 * 60 && ship.NextPoint == waypoint; frame++) Run(1);
+        Assert.InRange(ship.Distance, 0f, ship.MinApproach);
         Assert.Equal(waypoint, ship.LastPoint);
         Assert.NotEqual(waypoint, ship.NextPoint);
 

@@ -179,6 +179,7 @@ public static class DsrvMainScene
         enemy.Depth = new EnemyShip.Movement { Duration = 1f, Maximum = 5f, Minimum = -5f };
         enemy.Pitch = new EnemyShip.Movement { Duration = 1f, Maximum = 10f, Minimum = -10f };
         enemy.Prop = new EnemyShip.Movement { Duration = 1f, Maximum = 360f };
+        enemy.Distance3D = false;   // it follows the sea floor, far below its waypoints at y 0
 
         var wreck = Make("Wreck", new Vector3(0, -20, 12));
         wreck.tag = "Wreck";
