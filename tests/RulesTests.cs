@@ -29,6 +29,18 @@ public class RulesTests : SceneTest
     }
 
     [Fact]
+    public void ASpawnerThatStopsAtItsMaximumLeavesItsSpawnsShowing()
+    {
+        var spawner = new GameObject("Rock Spawner").AddComponent<SpawnControler>();
+        spawner.SpawnerObjects = new[] { new SpawnControler.SpawnerObject { Name = "Rock", Object = new GameObject("Rock") } };
+        spawner.SpawnerControl.MaxSpawned = 1;
+        spawner.SpawnerControl.DeactivateAfterMax = true;
+        Seconds(5.2f);
+        Assert.Equal((1, true), (spawner.transform.childCount, spawner.gameObject.activeSelf));
+        Assert.False(spawner.enabled);
+    }
+
+    [Fact]
     public void AnEmptyCrashSiteCanBeDeactivatedInsteadOfDestroyed()
     {
         var site = new GameObject("Quiet Site");

@@ -113,6 +113,7 @@ public class UNormalTests
         var target = new RenderTexture(16, 8, 0);
         new uNormal_SpecularMap { enable = false }.RenderToRenderTexture(heightMap, target);
         Assert.Equal(default(Color), target.ToTexture(3, 2));
+        Assert.Null(new uNormal_SpecularMap { enable = false }.RenderToTexture2D(heightMap));
 
         new uNormal_SpecularMap().RenderToRenderTexture(heightMap, null);
         Assert.Empty(EngineHost.Blits);

@@ -196,10 +196,26 @@ public class VehicleTests : SceneTest
     }
 
     [Fact]
+    public void ADrainedBatteryRechargesWhileDocked()
+    {
+        Dsrv.PowerMgmt.BatteryLife = 0f;
+        Vehicle.position = new Vector3(0, -24, 0);
+        Run(10);
+        Assert.Equal((true, "Docked at 'Station Alpha'"), (Dsrv.Instruments.TogDocked, Message));
+        Assert.InRange(Dsrv.PowerMgmt.BatteryLife, 0.01f, 1f);
+    }
+
+    [Fact]
     public void FinsFollowTheControlInputs()
     {
         var port = Find<Transform>("Fin Port");
         var starboard = Find<Transform>("Fin Starboard");
+        Vehicle.rotation = Quaternion.Euler(0, 90, 0);
+        var keel = new GameObject("Fin Keel").AddComponent<FinController>().transform;
+        keel.parent = Vehicle;
+        keel.localRotation = Quaternion.identity;
+        Run(1);
+        Assert.Equal(0f, keel.localEulerAngles.y, 1);
         EngineHost.SetAxis("RollRL", 1);
         Run(30);
         Assert.InRange(port.localEulerAngles.x, 20f, 90f);

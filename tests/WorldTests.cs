@@ -262,10 +262,20 @@ public class WorldTests : SceneTest
         Assert.Equal(5f, Vector3.Distance(camera.position, Vehicle.position), 3);
         float heading = camera.eulerAngles.y;
         EngineHost.SetAxis("Mouse X", 1);
-        EngineHost.SetAxis("Mouse ScrollWheel", 60);
+        EngineHost.SetAxis("Mouse ScrollWheel", 1);
         Run(1);
         Assert.Equal(heading + 1, camera.eulerAngles.y, 2);
         Assert.Equal(4.5f, Vector3.Distance(camera.position, Vehicle.position), 2);
+
+        // A layer-14 wall close behind the vehicle, nearer than hitOffset, keeps the orbit within its limits.
+        EngineHost.SetAxis("Mouse X", 0);
+        EngineHost.SetAxis("Mouse ScrollWheel", 0);
+        orbit.CheckDiatance = true;
+        var wall = new GameObject("Wall") { layer = 14 };
+        wall.transform.position = Vehicle.position + (camera.position - Vehicle.position).normalized * 2;
+        wall.AddComponent<SphereCollider>().radius = 0.5f;
+        Run(6);
+        Assert.InRange(orbit.distance, orbit.distanceMin, orbit.distanceMax);
     }
 
     [Fact]
@@ -281,6 +291,10 @@ public class WorldTests : SceneTest
         Assert.InRange(animator.normalizedTime, 0f, 1f);
         Assert.InRange(swim["swim"].speed, 1f, 2f);
         Assert.Equal(WrapMode.Loop, swim.wrapMode);
+        var plainAnimator = new GameObject("Animator Fish").AddComponent<Animator>();
+        plainAnimator.gameObject.AddComponent<AnimationStarter>();
+        Run(1);
+        Assert.InRange(plainAnimator.speed, 1f, 2f);
 
         var jellyfish = Find<Transform>("Jellyfish");
         Assert.InRange(jellyfish.eulerAngles.y, 100f, 105f);

@@ -159,6 +159,7 @@ public static class DsrvMainScene
         spawner.SpawnerSetup.Tag = "Wreck";
         spawner.SpawnerLocation.Size = new Vector3(500, 0, 500);
         spawner.SpawnerControl.SpawnTimer = 30f;
+        spawner.SpawnerControl.SpawnOnStart = true;
         spawner.SpawnerControl.MaxActive = 3;
         spawner.SpawnerControl.MaxSpawned = 10;
         spawner.SpawnerControl.RandomSpawn = true;

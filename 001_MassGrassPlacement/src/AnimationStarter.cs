@@ -23,9 +23,14 @@ public class AnimationStarter : MonoBehaviour
 			anim.Play(animatiorStartName, -1, startFrame);
 		}
 
-		// set randomized animation speed between 1 ~ 2
-		GetComponent<Animation>()["swim"].speed = Random.Range(1f, 2f);
-		// set animation play mode to loop while is playing
-		GetComponent<Animation>().wrapMode = WrapMode.Loop;
+		// set randomized animation speed between 1 ~ 2, on the Animator when there is no legacy "swim" clip
+		if (GetComponent<Animation>() && GetComponent<Animation>()["swim"] != null)
+		{
+			GetComponent<Animation>()["swim"].speed = Random.Range(1f, 2f);
+			// set animation play mode to loop while is playing
+			GetComponent<Animation>().wrapMode = WrapMode.Loop;
+		}
+		else
+			anim.speed = Random.Range(1f, 2f);
 	}
 }

@@ -166,9 +166,9 @@ public class DSRV_Controller : MonoBehaviour {
 	/************************************************************************/
 
 	private void DrainBatterey() {
-		// Once the battery hits zero, every frame forces lights, sonar, cameras off and drops
-		// ballast, so the craft floats up with no power draw.
-		if (PowerMgmt.BatteryLife <= 0.0f) {	// Battery is dead
+		// Once the battery hits zero away from a dock, every frame forces lights, sonar, cameras off
+		// and drops ballast, so the craft floats up with no power draw. Docked, it recharges.
+		if (PowerMgmt.BatteryLife <= 0.0f && Instruments.TogDocked == false) {	// Battery is dead
 			GUI_Driver.Instance.SetMessage (GUI_Driver.MsgModes.Attention, "<<< BATTERY DRAINED - EMERGENCY SURFACE >>>", 3.0f,0);
 			PowerMgmt.BatteryLife = 0.0f;
 			Instruments.TogLights = false;

@@ -46,8 +46,9 @@ public class DepthLighting : MonoBehaviour
 
             MainLight.intensity = LightLevel * LightScale;
 
-            // Brighter levels sample further along the ramp's width, always on row PY.
-            XP = DepthMap.width * LightLevel;
+            // Brighter levels sample further along the ramp's width, up to its last column, always
+            // on row PY.
+            XP = (DepthMap.width - 1) * LightLevel;
             PX = (int)XP;
 
             CR = DepthMap.GetPixel(PX, PY).r;

@@ -30,7 +30,7 @@ public class FinController : MonoBehaviour
     void Start()
     {
         // Rest pose captured once; offsets are added to it every frame.
-        BaseValues = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z);
+        BaseValues = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z);
     }
 
     // Update is called once per frame
@@ -43,13 +43,13 @@ public class FinController : MonoBehaviour
             Roll = DSRV_Controller.Instance.ControlInputs.Roll;
         }
 
-        if (InvertYaw)
+        if (InvertYaw && DSRV_Controller.Instance)
             Yaw = -Yaw;
 
-        if (InvertPitch)
+        if (InvertPitch && DSRV_Controller.Instance)
             Pitch = -Pitch;
 
-        if (InvertRoll)
+        if (InvertRoll && DSRV_Controller.Instance)
             Roll = -Roll;
 
         // Eases toward input × ScalFactor, so full input with 90 aims at 90 degrees. A disabled

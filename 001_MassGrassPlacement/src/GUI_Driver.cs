@@ -298,8 +298,8 @@ public class GUI_Driver : MonoBehaviour
 
 
     /// <summary>
-    /// LAT is the north/south value and LNG the east/west value, matching the z and x order used
-    /// for the live position readout.
+    /// The caller passes x as LAT and z as LNG, so LNG gives the north/south part and LAT the
+    /// east/west part, in the z then x order of the live position readout.
     /// </summary>
     public void ReportCrashSite(float LAT, float LNG)
     {

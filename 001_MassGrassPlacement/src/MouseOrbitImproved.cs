@@ -57,7 +57,7 @@ public class MouseOrbitImproved : MonoBehaviour
 
             Quaternion rotation = Quaternion.Euler(y, x, 0);
 
-            distance = Mathf.Clamp(distance - (Input.GetAxis("Mouse ScrollWheel") * Time.deltaTime * distanceSpeed), distanceMin, distanceMax);
+            distance = Mathf.Clamp(distance - (Input.GetAxis("Mouse ScrollWheel") * distanceSpeed), distanceMin, distanceMax);
 
             RaycastHit hit;
 
@@ -68,9 +68,9 @@ public class MouseOrbitImproved : MonoBehaviour
             {
                 if(CheckDiatance)
                 {
-                    // Shortens the distance by the gap beyond hitOffset. Nothing re-clamps it, so
-                    // it can leave the min–max range or turn negative.
-                    distance -= hit.distance - hitOffset;
+                    // Shortens the distance by the gap beyond hitOffset, kept within the min–max
+                    // range.
+                    distance = Mathf.Clamp(distance - (hit.distance - hitOffset), distanceMin, distanceMax);
                 }
             }
 

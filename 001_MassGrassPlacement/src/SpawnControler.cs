@@ -200,11 +200,11 @@ public class SpawnControler : MonoBehaviour
 				" You need to have at least one active terrain to use SpawnerControl > GroundSpawn.", this.name));
 			HaltSpawner = true;
 		}
-		// adjust timer to force immediate spawn (SpawnOnStart)
+		// adjust timer to force immediate spawn (SpawnOnStart); otherwise the first waits SpawnTimer
 		if (SpawnerControl.SpawnOnStart)
 			LastSpawned -= SpawnerControl.SpawnTimer;
 		else
-			LastSpawned = Time.time;
+			LastSpawned = Time.time + SpawnerControl.SpawnTimer;
 
 		// Any delay of zero or more halts here. Update counts it down and re-enables the spawner,
 		// so even a zero delay waits one frame.
@@ -235,9 +235,8 @@ public class SpawnControler : MonoBehaviour
 				{
 					if (SpawnerSetup.Selection == SpawnTypes.Random)
 					{
-						// A total equal to the count is taken to mean every weight is 1, so a
-						// plain uniform pick is used.
-						if (SpawnerObjects.Length == TotalWeight)
+						// When every weight is 1, a plain uniform pick is used.
+						if (SpawnerObjects.Length == TotalWeight && System.Array.TrueForAll(SpawnerObjects, item => item.Weight == 1))
 							id = Random.Range(0, SpawnerObjects.Length);
 						else
 							id = GetSpawnObjectID(Random.Range(0, TotalWeight));
@@ -256,10 +255,10 @@ public class SpawnControler : MonoBehaviour
 					if (SpawnerControl.TotalSpawned >= SpawnerControl.MaxSpawned)
 					{
 						HaltSpawner = true;
-						// Disabling the spawner's own GameObject stops Update, but the current
-						// spawn still completes.
+						// Disabling this component stops Update, but the current spawn still
+						// completes; spawns in a default spawn folder (this object) stay shown.
 						if (SpawnerControl.DeactivateAfterMax)
-							this.transform.gameObject.SetActive(false);
+							this.enabled = false;
 					}
 
 					// From here on, LastSpawned is the time the next spawn becomes allowed.
@@ -330,12 +329,12 @@ public class SpawnControler : MonoBehaviour
 				SpawnerControl.SpawnDelay -= Time.deltaTime;
 			else
 			{
-				// Reached whenever the spawner is inactive or halted and the delay is spent, so
-				// this clears HaltSpawner whatever set it. MaxSpawned and MaxActive still gate
-				// spawning.
+				// Reached whenever the spawner is inactive or halted and the delay is spent. This
+				// clears HaltSpawner unless GroundSpawn still has no active terrain. MaxSpawned and
+				// MaxActive still gate spawning.
 				SpawnerControl.SpawnDelay = 0f;
 				SpawnerControl.IsActive = true;
-				HaltSpawner = false;
+				HaltSpawner = SpawnerControl.GroundSpawn && !Terrain.activeTerrain;
 			}
 		}
 		else if (SpawnerObjects.Length == 0 && !HaltSpawner)
@@ -524,7 +523,7 @@ public class SpawnControler : MonoBehaviour
 		foreach (SpawnerObject item in SpawnerObjects)
 			item.TotalSpawned = 0;
 		id = -1;
-		LastSpawned = SpawnerControl.SpawnOnStart ? -SpawnerControl.SpawnTimer : Time.time;
+		LastSpawned = SpawnerControl.SpawnOnStart ? -SpawnerControl.SpawnTimer : Time.time + SpawnerControl.SpawnTimer;
 		if (SpawnerControl.SpawnDelay >= 0)
 		{
 			SpawnerControl.IsActive = false;

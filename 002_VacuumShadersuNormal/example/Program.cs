@@ -26,7 +26,7 @@ static class Program
         Show("ambient occlusion map", occlusion, heightMap);
 
         occlusion.enable = false;
-        Show("ambient occlusion map, disabled", occlusion, heightMap);
+        Console.WriteLine("disabled ambient occlusion map gives " + (occlusion.RenderToTexture2D(heightMap) == null ? "null" : "a texture"));
 
         Console.WriteLine("null height map gives " + (normal.RenderToTexture2D(null) == null ? "null" : "a texture"));
 

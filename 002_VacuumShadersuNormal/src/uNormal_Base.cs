@@ -25,7 +25,8 @@ namespace VacuumShaders.uNormal
 
         public Texture2D RenderToTexture2D(Texture _heightmap)
         {
-            if (_heightmap == null) return null;
+            // A disabled map or a missing shader renders nothing, so there is nothing to read back.
+            if (_heightmap == null || Init(_heightmap) == false) return null;
 
             // Same size as the height image with a 16-bit depth buffer; the blit fully overwrites
             // it, so old contents can be discarded.

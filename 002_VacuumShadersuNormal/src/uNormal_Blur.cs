@@ -12,8 +12,7 @@ namespace VacuumShaders.uNormal
 
         public static void Apply(ref RenderTexture _texture, float _sharpnessAndBlur)
         {
-            // Zero means no filter. Init returns true even when the shader is missing, leaving
-            // material null.
+            // Zero means no filter; a missing shader also skips it.
             if (_sharpnessAndBlur == 0 || Init(_texture) == false) return;
 
             _sharpnessAndBlur = Mathf.Clamp(_sharpnessAndBlur, -1, 1);
@@ -52,6 +51,7 @@ namespace VacuumShaders.uNormal
                 {
                     Debug.LogWarning("uNormal_Blur: Shader missing: " + shaderName);
                     material = null;
+                    return false;
                 }
                 else
                 {

@@ -216,6 +216,7 @@ namespace UnityEngine
     {
         public string playing { get; private set; }   // host: the state asked for last
         public float normalizedTime { get; private set; }
+        public float speed = 1f;
         public void Play(string stateName) => Play(stateName, -1, 0f);
         public void Play(string stateName, int layer, float normalizedTime) { playing = stateName; this.normalizedTime = normalizedTime; }
     }
