@@ -298,20 +298,20 @@ public class GUI_Driver : MonoBehaviour
 
 
     /// <summary>
-    /// The caller passes x as LAT and z as LNG, so LNG gives the north/south part and LAT the
-    /// east/west part, in the z then x order of the live position readout.
+    /// LNG is the east/west (x) value and LAT the north/south (z) value; LAT is shown first, as in
+    /// the live position readout.
     /// </summary>
-    public void ReportCrashSite(float LAT, float LNG)
+    public void ReportCrashSite(float LNG, float LAT)
     {
         string TempStr1 = string.Empty;
         string TempStr2 = string.Empty;
 
 
-        TempStr2 = Helper.LatLngNSEW(false, LAT);
-        TempStr1 = Helper.LatLngNSEW(true, LNG);
+        TempStr2 = Helper.LatLngNSEW(false, LNG);
+        TempStr1 = Helper.LatLngNSEW(true, LAT);
 
         string TempMsg = string.Format(">>> Crash Reported: {0} {1:00.00}° / {2} {3:00.00}° <<<",
-            TempStr1, Helper.LatLngPosition(LNG), TempStr2, Helper.LatLngPosition(LAT));
+            TempStr1, Helper.LatLngPosition(LAT), TempStr2, Helper.LatLngPosition(LNG));
 
         SetMessage(MsgModes.Attention, TempMsg, 5.0f, 0);
     }

@@ -22,8 +22,8 @@ public static class Helper
 
 
     /// <summary>
-    /// Despite the name KM2D, inputs are treated as meters after scaling: PosZ = 22.26 gives 111300
-    /// / 111321 ≈ 1.00° N.
+    /// Inputs are scaled to meters and then turned into degrees: PosZ = 22.26 gives 111300 / 111321
+    /// ≈ 1.00° N.
     /// </summary>
     public static string LatLngPosition(float PosZ, float PosX)
     {
@@ -33,8 +33,8 @@ public static class Helper
 
         PosX *= PositionFactor;     // Longitude
         PosZ *= PositionFactor;     // Latitude
-        PosX = KM2D(PosX);
-        PosZ = KM2D(PosZ);
+        PosX = M2D(PosX);
+        PosZ = M2D(PosZ);
 
 
         if (PosX < 0.0f)
@@ -71,12 +71,8 @@ public static class Helper
     /// </summary>
     public static float LatLngPosition(float Pos)
     {
-        string TempStr1 = string.Empty;
-        string TempStr2 = string.Empty;
-
-
         Pos *= PositionFactor;     // Longitude
-        Pos = KM2D(Pos);
+        Pos = M2D(Pos);
 
         Pos = Mathf.Abs(Pos);
 
@@ -204,7 +200,7 @@ public static class Helper
     }
 
 
-    public static float KM2D(float value)
+    public static float M2D(float value)
     {
         value = value /= MetersPerDegree;
         return value;
